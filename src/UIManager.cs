@@ -285,10 +285,10 @@ public class UIManager : MonoBehaviour {
 			if (globalObject.isTimeTrial()) {
 				timeTrialComponent.gameObject.SetActive (true);
 				getStagePanel().restartProgressButton.SetActive(false);
-				// In time trial the button matching lastLevelPlayed's per-stage number is
-				// selected, but currLevel is set to the stage's first level.
+				// In time trial the level last played (level 1 from the level select) is selected,
+				// and Play starts it.
 				selectStageButton (Gameplay.getLevel (globalObject.lastLevelPlayed));
-				currLevel = baseLevelIndex();
+				currLevel = baseLevelIndex() + Gameplay.getLevel (globalObject.lastLevelPlayed) - 1;
 			} else {
 				timeTrialComponent.gameObject.SetActive (false);
 				// punt: only necessary in the allofglow panel

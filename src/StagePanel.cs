@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StagePanel : MonoBehaviour {
+	
+	public GameObject restartProgressButton;
+	public GameObject restartProgressComponent;
+}
