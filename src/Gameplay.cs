@@ -245,7 +245,7 @@ public class Gameplay : MonoBehaviour {
 		// set level panel to show when going back to the main menu
 		globalObject.setPanelToOpen ((PanelType) getStage (index));
 		
-		// set last level played (a level index, one below the scene index)
+		// set last level played. DEPRECATED
 		globalObject.lastLevelPlayed = Application.loadedLevel - 1;
 		
 		// set globalObject to show an ad in next UserInterface scene

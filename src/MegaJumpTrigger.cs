@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a force value only; Bike applies it when it enters the trigger.
+/// Holds a force value only; the code that applies it is elsewhere.
 /// </summary>
 public class MegaJumpTrigger : MonoBehaviour {
 	
