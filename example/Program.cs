@@ -92,10 +92,10 @@ public static class Program {
 
 	// As a UI button's click: the public method, with no argument, of an active script that has it
 	static void tap(string method) {
-		foreach (GameObject go in Host.scene) {
-			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>()) {
+		foreach (GameObject root in Host.roots()) {
+			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>()) {
 				MethodInfo m = mb.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, Type.EmptyTypes);
-				if (m != null && mb.gameObject == go) {
+				if (m != null) {
 					m.Invoke(mb, null);
 					return;
 				}
@@ -115,10 +115,7 @@ public static class Program {
 
 	static void screen() {
 		Console.WriteLine("scene " + Application.loadedLevel);
-		foreach (GameObject root in Host.scene) {
-			if (root.transform.parent != null) {
-				continue;
-			}
+		foreach (GameObject root in Host.roots()) {
 			foreach (Transform t in root.GetComponentsInChildren<Transform>()) {
 				string line = t.name;
 				for (Transform p = t.parent; p != null; p = p.parent) {
