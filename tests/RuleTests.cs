@@ -73,20 +73,16 @@ public class RuleTests : GameTest {
 
 	[Fact]
 	public void bestTotalsAreFastestFirstInFivePlaces() {
-		foreach (float total in new float[] { 300, 100, 200 }) {
-			PlayerPrefsManager.resetTotalTimeOfStage(2);
-			PlayerPrefsManager.addTimeToTotalTimeOfStage(2, total);
-			PlayerPrefsManager.saveRecordOfStage(2);
+		float[] finish(params float[] totals) {
+			foreach (float total in totals) {
+				PlayerPrefsManager.resetTotalTimeOfStage(2);
+				PlayerPrefsManager.addTimeToTotalTimeOfStage(2, total);
+				PlayerPrefsManager.saveRecordOfStage(2);
+			}
+			return System.Array.ConvertAll(PlayerPrefsManager.getRecordsOfStage(2), r => r.time);
 		}
-		StageRecord[] records = PlayerPrefsManager.getRecordsOfStage(2);
-		Assert.Equal(new float[] { 100, 200, 300, 0, 0 }, System.Array.ConvertAll(records, r => r.time));
-		foreach (float total in new float[] { 50, 400, 250, 150 }) {
-			PlayerPrefsManager.resetTotalTimeOfStage(2);
-			PlayerPrefsManager.addTimeToTotalTimeOfStage(2, total);
-			PlayerPrefsManager.saveRecordOfStage(2);
-		}
-		records = PlayerPrefsManager.getRecordsOfStage(2);
-		Assert.Equal(new float[] { 50, 100, 150, 200, 250 }, System.Array.ConvertAll(records, r => r.time));
+		Assert.Equal(new float[] { 100, 200, 300, 0, 0 }, finish(300, 100, 200));
+		Assert.Equal(new float[] { 50, 100, 150, 200, 250 }, finish(50, 400, 250, 150));
 	}
 
 	[Fact]
