@@ -317,9 +317,10 @@ public class UIManager : MonoBehaviour {
 	
 	// Method to close current panel
 	public void closePanel() {
-		// Needs at least two entries. With one, Peek on the emptied stack throws.
+		// Needs at least two entries. With one, the second Pop on the emptied stack throws.
+		// showPanel pushes the previous panel back.
 		stack.Pop();
-		currPanel = stack.Peek();
+		currPanel = stack.Pop();
 		showPanel(currPanel);
 	}
 	

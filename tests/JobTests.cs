@@ -120,7 +120,7 @@ public class JobTests : GameTest {
 
 	[Fact]
 	public void navigationMovesBetweenPanelsAndEscapeQuits() {
-		run("wait 0.1", "tap openAboutPanel", "tap closePanel");
+		run("wait 0.1", "tap openLevelSelectPanel", "tap openAboutPanel", "tap closePanel", "tap closePanel");
 		Assert.True(active("PANEL_MAIN"));
 		run("tap openLevelSelectPanel", "tap openMountainsPanel", "tap backToLevelSelectPanel");
 		Assert.True(active("PANEL_LEVEL_SELECT"));
