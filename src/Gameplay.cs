@@ -89,7 +89,7 @@ public class Gameplay : MonoBehaviour {
 		
 		reachedCheckpoints = new List<GameObject>();
 		
-		accelerometerSensitivity = PlayerPrefsManager.getAccelerometerSensivity ();
+		accelerometerSensitivity = PlayerPrefsManager.getAccelerometerSensitivity ();
 	}
 	
 	// Use this for initialization

@@ -10,7 +10,7 @@ public static class PlayerPrefsManager {
 	// The score board has five rows.
 	public const int NUM_OF_STAGE_RECORDS = 5;
 	
-	public static float getAccelerometerSensivity() {
+	public static float getAccelerometerSensitivity() {
 		return PlayerPrefs.GetFloat("accelerometerSensitivity", 1);
 	}
 	

@@ -72,15 +72,15 @@ public class SoundManager : MonoBehaviour {
     protected void createCachedSounds () {
         GameObject soundAccel = createSound(SoundFXType.BIKE_ACCELERATE);
         GameObject soundDecel = createSound(SoundFXType.BIKE_DEACCELERATE);
-        GameObject sountTopSpeed = createSound(SoundFXType.BIKE_TOP_SPEED);
-        GameObject sountBikeIdle = createSound(SoundFXType.BIKE_IDLE);
-        sountTopSpeed.GetComponent<AudioSource>().volume = 0.66f;
+        GameObject soundTopSpeed = createSound(SoundFXType.BIKE_TOP_SPEED);
+        GameObject soundBikeIdle = createSound(SoundFXType.BIKE_IDLE);
+        soundTopSpeed.GetComponent<AudioSource>().volume = 0.66f;
 
         cachedSounds = new GameObject[4];
         cachedSounds[0] = soundAccel;
         cachedSounds[1] = soundDecel;
-        cachedSounds[2] = sountTopSpeed;        
-        cachedSounds[3] = sountBikeIdle;
+        cachedSounds[2] = soundTopSpeed;        
+        cachedSounds[3] = soundBikeIdle;
     }
 
     public void playCachedSound (SoundFXType type) {

@@ -114,8 +114,8 @@ public class Stage : MonoBehaviour {
             int idx=0;
 
             foreach (Vector2 position in terrainPartVertices) {
-                Vector3 pWorl = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, 0));
-                vertices[idx] = new Vector3(pWorl.x, pWorl.y, 1);
+                Vector3 pWorld = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, 0));
+                vertices[idx] = new Vector3(pWorld.x, pWorld.y, 1);
                 float uvScale = 5.0f;
                 uvs[idx] = new Vector2(position.x*uvScale, position.y*uvScale);
                 
@@ -248,8 +248,8 @@ public class Stage : MonoBehaviour {
             int idx=0;
 
             foreach (Vector2 position in terrainPartVertices) {
-                Vector3 pWorl = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, 0));
-                vertices[idx] = new Vector3(pWorl.x, pWorl.y, 0);
+                Vector3 pWorld = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, 0));
+                vertices[idx] = new Vector3(pWorld.x, pWorld.y, 0);
                 Debug.Log("vertices["+idx+"] = "+vertices[idx].x+","+vertices[idx].y);
                 idx++;
             }

@@ -90,7 +90,7 @@ public class RuleTests : GameTest {
 		PlayerPrefsManager.saveLastLevelOfStage(4, 5);
 		PlayerPrefsManager.resetStage(4);
 		Assert.Equal(0, PlayerPrefsManager.getLastLevelOfStage(4));
-		Assert.Equal(1, PlayerPrefsManager.getAccelerometerSensivity());
+		Assert.Equal(1, PlayerPrefsManager.getAccelerometerSensitivity());
 	}
 
 	[Fact]
