@@ -77,10 +77,10 @@ public class SoundManager : MonoBehaviour {
         soundTopSpeed.GetComponent<AudioSource>().volume = 0.66f;
 
         cachedSounds = new GameObject[4];
-        cachedSounds[0] = soundAccel;
-        cachedSounds[1] = soundDecel;
-        cachedSounds[2] = soundTopSpeed;        
-        cachedSounds[3] = soundBikeIdle;
+        cachedSounds[(int)SoundFXType.BIKE_ACCELERATE] = soundAccel;
+        cachedSounds[(int)SoundFXType.BIKE_DEACCELERATE] = soundDecel;
+        cachedSounds[(int)SoundFXType.BIKE_TOP_SPEED] = soundTopSpeed;        
+        cachedSounds[(int)SoundFXType.BIKE_IDLE] = soundBikeIdle;
     }
 
     public void playCachedSound (SoundFXType type) {

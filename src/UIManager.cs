@@ -547,9 +547,8 @@ public class UIManager : MonoBehaviour {
 	
 	// Change background on lite and full version
 	public void setupVersionDependentGUI() {
-		// The panel indexes are fixed: 0 is the main menu and 6 is stage selection.
-		Image mainMenuPanelBg = panels[0].GetComponent<Image>();
-		Image stageSelectionPanelBg = panels[6].GetComponent<Image>();
+		Image mainMenuPanelBg = panels[(int) PanelType.PANEL_MAIN].GetComponent<Image>();
+		Image stageSelectionPanelBg = panels[(int) PanelType.PANEL_LEVEL_SELECT].GetComponent<Image>();
 		
 		int index = -1;
 		
@@ -572,8 +571,7 @@ public class UIManager : MonoBehaviour {
 	// Hides it
 	public void hideBuyFullVersionPanel() {
 		Debug.Log ("hideBuyFullVersionPanel");
-		// Index 9 is taken to be the unlock-full-version panel.
-		panels[9].SetActive(false);
+		panels[(int) PanelType.PANEL_UNLOCK_FULL_VERSION].SetActive(false);
 	}
 	
 	// Update is called once per frame
