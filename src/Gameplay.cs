@@ -26,8 +26,7 @@ public class Gameplay : MonoBehaviour {
 	
 	// Static methods
 	public static int getStage () {
-		int index = Application.loadedLevel;
-		return getStage (index);
+		return getStage (Application.loadedLevel);
 	}
 	
 	/// <summary>
